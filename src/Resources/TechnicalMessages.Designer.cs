@@ -1,0 +1,182 @@
+namespace Ralsatra.ApplicationFramework.NH.Persistence.Resources {
+    using System;
+    
+    
+    [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Naming", "CA1724:TypeNamesShouldNotMatchNamespaces")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("DMKSoftware.CodeGenerators.Tools.StronglyTypedResourceBuilderEx", "2.6.0.0")]
+    public class TechnicalMessages {
+        private static System.Resources.ResourceManager _resourceManager;
+
+        private static object _internalSyncObject;
+
+        private static System.Globalization.CultureInfo _resourceCulture;
+
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        public TechnicalMessages() {
+        }
+        
+        public static object InternalSyncObject {
+            get {
+                if (_internalSyncObject == null) {
+                    object tmpObject = new System.Object();
+                    System.Threading.Interlocked.CompareExchange(ref _internalSyncObject, tmpObject, null);
+                }
+                return _internalSyncObject;
+            }
+        }
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static System.Resources.ResourceManager ResourceManager {
+            get {
+                if ((_resourceManager == null)) {
+                    System.Threading.Monitor.Enter(InternalSyncObject);
+                    try {
+                        if ((_resourceManager == null)) {
+                            System.Resources.ResourceManager tmpManager = new System.Resources.ResourceManager("Ralsatra.ApplicationFramework.NH.Persistence.Resources.TechnicalMessages", typeof(TechnicalMessages).Assembly);
+                            System.Threading.Interlocked.Exchange(ref _resourceManager, tmpManager);
+                        }
+                    }
+                    finally {
+                        System.Threading.Monitor.Exit(InternalSyncObject);
+                    }
+                }
+                return _resourceManager;
+            }
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static System.Globalization.CultureInfo Culture {
+            get {
+                return _resourceCulture;
+            }
+            set {
+                _resourceCulture = value;
+            }
+        }
+        
+        public static string BindSession_LogMessage {
+            get {
+                return ResourceManager.GetString("BindSession_LogMessage", _resourceCulture);
+            }
+        }
+        
+        public static string ExpectedSameSession_Assertion {
+            get {
+                return ResourceManager.GetString("ExpectedSameSession_Assertion", _resourceCulture);
+            }
+        }
+        
+        public static string InvalidSessionRefCountDetected_Assertion {
+            get {
+                return ResourceManager.GetString("InvalidSessionRefCountDetected_Assertion", _resourceCulture);
+            }
+        }
+        
+        public static string InvalidSessionState_Assertion {
+            get {
+                return ResourceManager.GetString("InvalidSessionState_Assertion", _resourceCulture);
+            }
+        }
+        
+        public static string SessionCannotBeNull_Assertion {
+            get {
+                return ResourceManager.GetString("SessionCannotBeNull_Assertion", _resourceCulture);
+            }
+        }
+        
+        public static string UnbindSession_LogMessage {
+            get {
+                return ResourceManager.GetString("UnbindSession_LogMessage", _resourceCulture);
+            }
+        }
+
+        public static string UnbindSession_SessionAlreadyClosed_LogMessage {
+            get {
+                return ResourceManager.GetString("UnbindSession_SessionAlreadyClosed_LogMessage", _resourceCulture);
+            }
+        }
+        
+        public static string UnitOfWork_Count {
+            get {
+                return ResourceManager.GetString("UnitOfWork_Count", _resourceCulture);
+            }
+        }
+
+        public static string UnitOfWork_NestingNHibernateTransactionsNotSupportedException {
+            get {
+                return ResourceManager.GetString("UnitOfWork_NestingNHibernateTransactionsNotSupportedException", _resourceCulture);
+            }
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("DMKSoftware.CodeGenerators.Tools.StronglyTypedResourceBuilderEx", "2.6.0.0")]
+        public class ResourceNames {
+            public const string BindSession_LogMessage = "BindSession_LogMessage";
+            public const string ExpectedSameSession_Assertion = "ExpectedSameSession_Assertion";
+            public const string InvalidSessionRefCountDetected_Assertion = "InvalidSessionRefCountDetected_Assertion";
+            public const string InvalidSessionState_Assertion = "InvalidSessionState_Assertion";
+            public const string SessionCannotBeNull_Assertion = "SessionCannotBeNull_Assertion";
+            public const string UnbindSession_LogMessage = "UnbindSession_LogMessage";
+            public const string UnbindSession_SessionAlreadyClosed_LogMessage = "UnbindSession_SessionAlreadyClosed_LogMessage";
+            public const string UnitOfWork_Count = "UnitOfWork_Count";
+            public const string UnitOfWork_NestingNHibernateTransactionsNotSupportedException = "UnitOfWork_NestingNHibernateTransactionsNotSupportedException";
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("DMKSoftware.CodeGenerators.Tools.StronglyTypedResourceBuilderEx", "2.6.0.0")]
+        public class MessageKeys {
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _BindSession_LogMessage = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "BindSession_LogMessage", 1140000);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _ExpectedSameSession_Assertion = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "ExpectedSameSession_Assertion", 1140001);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _InvalidSessionRefCountDetected_Assertion = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "InvalidSessionRefCountDetected_Assertion", 1140002);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _InvalidSessionState_Assertion = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "InvalidSessionState_Assertion", 1140003);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _SessionCannotBeNull_Assertion = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "SessionCannotBeNull_Assertion", 1140004);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _UnbindSession_LogMessage = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "UnbindSession_LogMessage", 1140005);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _UnbindSession_SessionAlreadyClosed_LogMessage = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "UnbindSession_SessionAlreadyClosed_LogMessage", 1140006);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _UnitOfWork_Count = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "UnitOfWork_Count", 1140007);
+            private static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey _UnitOfWork_NestingNHibernateTransactionsNotSupportedException = new global::Ralsatra.ApplicationFramework.Internationalization.MessageKey(ResourceManager, "UnitOfWork_NestingNHibernateTransactionsNotSupportedException", 1140008);
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey BindSession_LogMessage {
+                get {
+                    return _BindSession_LogMessage;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey ExpectedSameSession_Assertion {
+                get {
+                    return _ExpectedSameSession_Assertion;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey InvalidSessionRefCountDetected_Assertion {
+                get {
+                    return _InvalidSessionRefCountDetected_Assertion;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey InvalidSessionState_Assertion {
+                get {
+                    return _InvalidSessionState_Assertion;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey SessionCannotBeNull_Assertion {
+                get {
+                    return _SessionCannotBeNull_Assertion;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey UnbindSession_LogMessage {
+                get {
+                    return _UnbindSession_LogMessage;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey UnbindSession_SessionAlreadyClosed_LogMessage {
+                get {
+                    return _UnbindSession_SessionAlreadyClosed_LogMessage;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey UnitOfWork_Count {
+                get {
+                    return _UnitOfWork_Count;
+                }
+            }
+            public static global::Ralsatra.ApplicationFramework.Internationalization.MessageKey UnitOfWork_NestingNHibernateTransactionsNotSupportedException {
+                get {
+                    return _UnitOfWork_NestingNHibernateTransactionsNotSupportedException;
+                }
+            }
+        }
+    }
+}
