@@ -51,7 +51,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
         {
             base.BeforeInitialize(persister, anticipatedSize);
             // The backing list only exists after the base call, so subscribing must follow it.
-            SubscribeToChangedEvents(glist);
+            SubscribeToChangedEvents(WrappedList);
         }
 
         /// <summary>
@@ -113,8 +113,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
         {
             if (this.Contains(item))
             {
-                // The cast to object picks the base overload instead of calling this method again.
-                base.Remove((object)item);
+                base.Remove(item);
                 return true;
             }
             return false;

@@ -292,7 +292,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
             // then BaseDirectory, then the current directory.
             if (string.IsNullOrEmpty(dataDirectory))
             {
-                dataDirectory = AppDomain.CurrentDomain.BaseDirectory ?? Environment.CurrentDirectory;
+                dataDirectory = AppDomain.CurrentDomain.BaseDirectory ?? System.Environment.CurrentDirectory;
             }
             //Fallback: Use an empty string.
             if (string.IsNullOrEmpty(dataDirectory))

@@ -1,5 +1,5 @@
 using System;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -11,6 +11,7 @@ using NHibernate.Tool.hbm2ddl;
 using Ralsatra.ApplicationFramework.Foundation.Exceptions;
 using Ralsatra.ApplicationFramework.Internationalization;
 using Ralsatra.ApplicationFramework.NH.Persistence.Resources;
+using Configuration = NHibernate.Cfg.Configuration;
 
 namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
 {
