@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using NHibernate.Cfg;
 using NHibernate.Driver;
 using NHibernate.Tool.hbm2ddl;
@@ -188,9 +189,10 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
                 .SetProperty("dialect", "NHibernate.Dialect.MsSqlCeDialect")
                 .SetProperty("connection.isolation", IsolationLevel.ReadCommitted.ToString("D"))
                 .SetProperty("connection.connection_string", ConnectionString)
-                .SetProperty("proxyfactory.factory_class", "NHibernate.ByteCode.Castle.ProxyFactoryFactory, NHibernate.ByteCode.Castle")
+                .SetProperty("proxyfactory.factory_class", "NHibernate.Bytecode.DefaultProxyFactoryFactory")
                 .SetProperty("query.substitutions", "spaceinstr @instr res_usage.space")
-                .SetProperty("current_session_context_class", showSqlOutput ? "thread_static, show_sql" : "thread_static");
+                .SetProperty("current_session_context_class", "thread_static")
+                .SetProperty("show_sql", showSqlOutput ? "true" : "false");
 
             configuration.SetProperty("cache.use_query_cache", "true");
 
@@ -249,10 +251,17 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
             using (var connection = new SqlCeConnection(ConnectionString))
             {
                 connection.Open();
-                var command = connection.CreateCommand();
-                // The whole content of the stream is sent as a single command text.
-                command.CommandText = query;
-                command.ExecuteNonQuery();
+                // Each batch between "GO" lines is sent as a command text of its own.
+                foreach (var batch in Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+                {
+                    if (batch.Trim().Length == 0)
+                    {
+                        continue;
+                    }
+                    var command = connection.CreateCommand();
+                    command.CommandText = batch;
+                    command.ExecuteNonQuery();
+                }
             }
         }
 
@@ -280,9 +289,8 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
             // Return an empty string if the parameter has zero length and is not null.
             var trimmed = inputString.Trim();
             // Only values starting with |DataDirectory| (case ignored) are resolved, and any other
-            // value is returned trimmed. The test uses the untrimmed input, so leading whitespace
-            // prevents a match.
-            if (string.IsNullOrEmpty(inputString) || !inputString.StartsWith("|DataDirectory|", StringComparison.OrdinalIgnoreCase))
+            // value is returned trimmed.
+            if (string.IsNullOrEmpty(trimmed) || !trimmed.StartsWith("|DataDirectory|", StringComparison.OrdinalIgnoreCase))
             {
                 return trimmed;
             }
@@ -303,13 +311,13 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
             // One backslash after the token is skipped, because Path.Combine would treat
             // "\db\test.sdf" as rooted and drop the directory. Only a backslash is skipped, not a
             // forward slash.
-            if (inputString.Length > "|DataDirectory|".Length && '\\' == inputString["|DataDirectory|".Length])
+            if (trimmed.Length > "|DataDirectory|".Length && '\\' == trimmed["|DataDirectory|".Length])
             {
                 prefixLength++;
             }
             // Example: with a directory of "C:\app", "|DataDirectory|\db\test.sdf" becomes
             // "C:\app\db\test.sdf".
-            return Path.Combine(dataDirectory, inputString.Substring(prefixLength));
+            return Path.Combine(dataDirectory, trimmed.Substring(prefixLength));
         }
 
         #endregion
