@@ -84,7 +84,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
                 logger.Log(RalsatraLogLevel.Debug, RalsatraLogCategory.Performance,
                     new RalsatraMessage(MessageKeys.UnitOfWork_Count, newSession, sessionCounts[newSession]));
 
-                var message = new RalsatraMessage(MessageKeys.UnbindSession_LogMessage, Thread.CurrentThread.ManagedThreadId);
+                var message = new RalsatraMessage(MessageKeys.BindSession_LogMessage, Thread.CurrentThread.ManagedThreadId);
                 logger.Log(RalsatraLogLevel.Debug, RalsatraLogCategory.Performance, message);
 
                 return new UnitOfWork(this, newSession);
@@ -125,20 +125,20 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
                     // The entry is removed before the session is disposed, so the dictionary never
                     // holds a disposed session.
                     sessionCounts.Remove(session);
-                    // A session that was already closed elsewhere is not unbound and raises no
-                    // SessionTerminated. It is only logged, then disposed like an open one.
+                    // A session that was already closed elsewhere is unbound and raises
+                    // SessionTerminated like an open one; only its log message differs.
                     if (session.IsOpen)
                     {
                         var message = new RalsatraMessage(MessageKeys.UnbindSession_LogMessage, Thread.CurrentThread.ManagedThreadId);
                         logger.Log(RalsatraLogLevel.Debug, RalsatraLogCategory.Performance, message);
-                        CurrentSessionContext.Unbind(sessionFactory);
-                        SessionTerminated?.Invoke(this, new SessionLifetimeEventArgs(session));
                     }
                     else
                     {
                         var message = new RalsatraMessage(MessageKeys.UnbindSession_SessionAlreadyClosed_LogMessage, Thread.CurrentThread.ManagedThreadId);
                         logger.Log(RalsatraLogLevel.Debug, RalsatraLogCategory.Performance, message);
                     }
+                    CurrentSessionContext.Unbind(sessionFactory);
+                    SessionTerminated?.Invoke(this, new SessionLifetimeEventArgs(session));
                     session.Dispose();
                 }
             }
