@@ -98,13 +98,13 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
         /// </returns>
         public bool RemoveRange(IEnumerable<T> items)
         {
-            // Items not present are skipped without error.
+            // Items not present are skipped without error, but make the result false.
+            bool success = true;
             foreach (var item in items)
             {
-                this.Remove(item);
+                success &= this.Remove(item);
             }
-            // The result is always true, whatever was removed.
-            return true;
+            return success;
         }
         #endregion
   

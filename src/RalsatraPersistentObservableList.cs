@@ -96,12 +96,12 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
         /// </returns>
         public bool RemoveRange(IEnumerable<T> items)
         {
-            // Never changed, so RemoveRange always returns true even when items are missing.
+            // Stays true only while every item is found and removed.
             bool sucess = true;
             foreach (var item in items)
             {
-                // Calls the Remove below, which ignores items not in the list.
-                Remove(item);
+                // Calls the Remove below, which returns false for an item not in the list.
+                sucess &= Remove(item);
             }
             return sucess;
         }
