@@ -3,6 +3,7 @@ using System.Linq;
 using NHibernate.Linq;
 using Ralsatra.ApplicationFramework.Foundation.Exceptions;
 using Ralsatra.ApplicationFramework.NH.Persistence.Tests.Model;
+using Ralsatra.ApplicationFramework.NH.Persistence.Utils;
 using Xunit;
 
 namespace Ralsatra.ApplicationFramework.NH.Persistence.Tests
@@ -22,6 +23,16 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Tests
                 {
                     Assert.Equal(new[] { "Bolt", "Nut" }, session.Query<Product>().OrderBy(p => p.Id).Select(p => p.Name).ToList());
                 }
+            }
+        }
+
+        [Fact]
+        public void ReCreateDbDeletesTheFileOfAPaddedDataDirectoryPath()
+        {
+            using (var helper = new SqlServerCeDatabaseHelper("Data Source=\" |DataDirectory|\\padded.sdf\"", typeof(Order).Assembly))
+            {
+                helper.ReCreateDb();
+                helper.ReCreateDb();
             }
         }
 

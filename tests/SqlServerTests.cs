@@ -69,11 +69,15 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Tests
             var connectionString = "Data Source=localhost," + port + ";Initial Catalog=Orders;User ID=sa;Password=unused;Connect Timeout=3";
 
             using (var helper = new SqlServerExpressDatabaseHelper(connectionString, typeof(Order).Assembly))
-            using (new UnitOfWorkFactory(new ListLogger(), helper.SessionFactory).Create())
+            using (var unitOfWork = new UnitOfWorkFactory(new ListLogger(), helper.SessionFactory).Create())
             {
                 var exception = Assert.Throws<PersistenceException>(() => new OrderRepository(helper.SessionFactory).GetById(1));
                 Assert.Equal(ErrorMessages.DbConnectionLost_Exception, exception.Message);
                 Assert.IsType<SqlException>(exception.InnerException);
+
+                exception = Assert.Throws<PersistenceException>(() => unitOfWork.StartTransaction());
+                Assert.Equal(ErrorMessages.PersistenceError_Exception, exception.Message);
+                Assert.IsAssignableFrom<HibernateException>(exception.InnerException);
             }
         }
 
