@@ -1,6 +1,5 @@
 // Stand-in for SQL Server Compact's SqlCeConnectionStringBuilder: reads the Data Source of a SQL CE
 // connection string and resolves it to the database file, which is a SQLite file.
-using System;
 using System.Data.Common;
 using System.IO;
 
