@@ -39,7 +39,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
 			{
 				// A concurrent edit found at commit becomes an OptimisticLockException, and the
 				// NHibernate exception stays as the inner exception.
-				var applicationMessage = new RalsatraMessage(ErrorMessages.MessageKeys.OptimisticLockError_Exception);
+				var applicationMessage = new RalsatraMessage(ErrorMessages.MessageKeys.OptimisticLockError_Exception, exception.EntityName, exception.Identifier);
 				var optimisticLockApplicationException = new OptimisticLockException(applicationMessage, exception);
 
 				throw optimisticLockApplicationException;

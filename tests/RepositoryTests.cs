@@ -62,7 +62,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Tests
                     var transaction = unitOfWork.StartTransaction();
 
                     var exception = Assert.Throws<OptimisticLockException>(() => transaction.Commit());
-                    Assert.Equal(ErrorMessages.OptimisticLockError_Exception, exception.Message);
+                    Assert.Equal(string.Format(ErrorMessages.OptimisticLockError_Exception, typeof(Order).FullName, order.Id), exception.Message);
                     Assert.IsType<StaleObjectStateException>(exception.InnerException);
                 }
             }
