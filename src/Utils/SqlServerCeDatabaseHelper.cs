@@ -258,9 +258,11 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
                     {
                         continue;
                     }
-                    var command = connection.CreateCommand();
-                    command.CommandText = batch;
-                    command.ExecuteNonQuery();
+                    using (var command = connection.CreateCommand())
+                    {
+                        command.CommandText = batch;
+                        command.ExecuteNonQuery();
+                    }
                 }
             }
         }

@@ -144,9 +144,9 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
 
         private Server GetServer()
         {
-            // Case-sensitive substring test: a connection string containing this text connects
-            // with only the server name, otherwise with its user ID and password.
-            if (this._connectionString.Contains("Connection Timeout"))
+            // A connection string with integrated security connects with only the server name,
+            // otherwise with its user ID and password.
+            if (new SqlConnectionStringBuilder(this.ConnectionString).IntegratedSecurity)
             {
                 return new Server(this.ServerName);
             }
