@@ -23,9 +23,7 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
 			if (sqlException != null)
 			{
 				// See http://msdn.microsoft.com/en-us/library/bb399244.aspx for error messsages.
-				int number = sqlException.Number;
-
-				switch (number)
+				switch (sqlException.Number)
 				{
 					// The constraint name is passed as null because it is not read from the error.
 					case 547:

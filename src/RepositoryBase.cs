@@ -57,10 +57,8 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
         /// </summary>
         public TEntity GetById(TId id)
         {
-            object idAsObject = id;
-
             // Get returns null when no row has this id.
-            return this.Session.Get<TEntity>(idAsObject);
+            return this.Session.Get<TEntity>(id);
         }
 
         /// <summary>

@@ -22,12 +22,12 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
         private readonly Configuration _configuration;
 
         public SqlServerExpressDatabaseHelper(string connectionString, Assembly mappingAssembly)
-            : this(connectionString, mappingAssembly, (Configuration) null)
+            : this(connectionString, mappingAssembly, null)
         {
         }
 
         public SqlServerExpressDatabaseHelper(string connectionString, Configuration configuration)
-            : this(connectionString, (Assembly) null, configuration)
+            : this(connectionString, null, configuration)
         {
         }
 
@@ -52,15 +52,14 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
             }
 
             // Needs either a Configuration or a mapping assembly; with neither it throws.
-            if (this._mappingAssembly == (Assembly) null)
+            if (this._mappingAssembly == null)
             {
                 throw new InvalidOperationException();
             }
 
-            Configuration configuration;
             // Values set below override the same keys loaded by Configure(); a new Configuration
             // is built on each call.
-            configuration = new Configuration().Configure();
+            Configuration configuration = new Configuration().Configure();
             configuration.SetProperty("connection.driver_class", "NHibernate.Driver.SqlClientDriver");
             configuration.SetProperty("dialect", "NHibernate.Dialect.MsSql2012Dialect");
             configuration.SetProperty("proxyfactory.factory_class", "NHibernate.Bytecode.DefaultProxyFactoryFactory");
