@@ -97,13 +97,13 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence
         public bool RemoveRange(IEnumerable<T> items)
         {
             // Stays true only while every item is found and removed.
-            bool sucess = true;
+            bool success = true;
             foreach (var item in items)
             {
                 // Calls the Remove below, which returns false for an item not in the list.
-                sucess &= Remove(item);
+                success &= Remove(item);
             }
-            return sucess;
+            return success;
         }
 
         /// <summary>

@@ -182,8 +182,8 @@ namespace Ralsatra.ApplicationFramework.NH.Persistence.Utils
             // FileNotFoundException.
             if (!File.Exists(queryFilePathName))
             {
-                var ex = new RalsatraMessage(ErrorMessages.MessageKeys.Persistence_FileNotFound, queryFilePathName);
-                throw new RalsatraException(ex);
+                var message = new RalsatraMessage(ErrorMessages.MessageKeys.Persistence_FileNotFound, queryFilePathName);
+                throw new RalsatraException(message);
             }
 
             using (FileStream queryFileStream = new FileStream(queryFilePathName, FileMode.Open, FileAccess.Read))
